@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
 using Com.HP.App.HPAppTools;
@@ -19,14 +21,37 @@ namespace Com.HP.App.Alerts
     /// </summary>
     public class StateManager
     {
-        /// <summary>An alert of a device's port that shows again at TimeToShow.</summary>
+        /// <summary>
+        /// An alert of a device's port that shows again at TimeToShow. The times are saved as
+        /// text: Mono's SoapFormatter does not read a DateTime back.
+        /// </summary>
         [Serializable]
-        public class SnoozedAlert
+        public class SnoozedAlert : ISerializable
         {
             public string Port;
             public DateTime TimeToShow;
             public TimeSpan TimeSpanTillShow;
             public AlertTableData Alert;
+
+            public SnoozedAlert()
+            {
+            }
+
+            protected SnoozedAlert(SerializationInfo info, StreamingContext context)
+            {
+                Port = info.GetString("Port");
+                TimeToShow = DateTime.Parse(info.GetString("TimeToShow"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                TimeSpanTillShow = TimeSpan.Parse(info.GetString("TimeSpanTillShow"), CultureInfo.InvariantCulture);
+                Alert = (AlertTableData)info.GetValue("Alert", typeof(AlertTableData));
+            }
+
+            public void GetObjectData(SerializationInfo info, StreamingContext context)
+            {
+                info.AddValue("Port", Port);
+                info.AddValue("TimeToShow", TimeToShow.ToString("o", CultureInfo.InvariantCulture));
+                info.AddValue("TimeSpanTillShow", TimeSpanTillShow.ToString("c", CultureInfo.InvariantCulture));
+                info.AddValue("Alert", Alert);
+            }
         }
 
         private readonly string _dataFolder;
