@@ -67,11 +67,6 @@ namespace Com.HP.App.Alerts.Tests
             return FieldInfo(target, name).GetValue(target);
         }
 
-        public static void SetField(object target, string name, object value)
-        {
-            FieldInfo(target, name).SetValue(target, value);
-        }
-
         public static object Call(object target, string name, params object[] args)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
