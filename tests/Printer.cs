@@ -21,7 +21,15 @@ namespace Com.HP.App.Alerts.Tests
             "<supply color='Black' supported='true' life='4B' acknowledge='true'/>" +
             "<supply color='Cyan' supported='true' life='0A' acknowledge='false'/>";
 
+        /// <summary>Mono's local-machine registry for this run; set before anything reads it.</summary>
+        public static readonly string Registry = Path.Combine(Path.GetTempPath(), "alerts-registry-" + Guid.NewGuid().ToString("N"));
+
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "alerts-" + Guid.NewGuid().ToString("N"));
+
+        static Printer()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Registry);
+        }
 
         public Printer()
         {
