@@ -30,7 +30,14 @@ namespace Com.HP.App.Alerts.Tests
                     List<LEDMPopupAlert> shown = new List<LEDMPopupAlert>();
                     using (Timer closer = new Timer { Interval = 200 })
                     {
-                        closer.Tick += (sender, e) => { shown.AddRange(Printer.Popups()); shown.ForEach(p => p.Close()); };
+                        closer.Tick += (sender, e) =>
+                        {
+                            foreach (LEDMPopupAlert popup in Printer.Popups())
+                            {
+                                shown.Add(popup);
+                                popup.Close();
+                            }
+                        };
                         closer.Start();
 
                         loaded.BeginAlertsSequence(AlertTriggerMode.EventInitiated, false);
