@@ -111,6 +111,7 @@ namespace Com.HP.App.Alerts
             {
                 DebugOutput.WriteLine("GetUITestHarnessMode(): reg is not null", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
                 Object obj = key.GetValue("UITestHarness");
+                key.Close();
                 if (obj != null)
                 {
                     value = obj.ToString();
@@ -388,9 +389,9 @@ namespace Com.HP.App.Alerts
                 }
             }
 
-            // The list is replaced only when something survives. If nothing does, the old tokens
-            // stay in the list, now marked as not showing.
-            if (AlertsForDisplayAfterProcPass != null && AlertsForDisplayAfterProcPass.Count > 0)
+            // The list is replaced even when nothing survives, so a retracted token is not matched
+            // as shown when its alert is reported again.
+            if (AlertsForDisplayAfterProcPass != null)
             {
                 if (_listOfDisplayedAlerts == null)
                     _listOfDisplayedAlerts = new ArrayList();
@@ -1246,7 +1247,6 @@ namespace Com.HP.App.Alerts
             {
                 _ocvAlertTimer.Stop();
                 _ocvAlertTimer.Tick -= this.BeginAlertSequenceAfterDonePrinting;
-                _ocvAlertTimer.Interval = 0;
             }
             _ocvAlertTimer.Tick += new System.EventHandler(BeginAlertSequenceAfterDonePrinting);
             _ocvAlertTimer.Interval = waitInterval;
@@ -1267,7 +1267,6 @@ namespace Com.HP.App.Alerts
             {
                 AlertWaitTimer.Stop();
                 AlertWaitTimer.Tick -= this.BeginAlertSequenceAfterValidSuppliesData;
-                AlertWaitTimer.Interval = 0;
             }
             // Each new wait starts with a fresh budget of checks.
             AlertWaitTimerCount = 0;
@@ -1364,6 +1363,7 @@ namespace Com.HP.App.Alerts
             RegistryKey key = Registry.LocalMachine.OpenSubKey(@"System\CurrentControlSet\Control\HP Toner Cartridge Authentication");
             if (key != null)
             {
+                key.Close();
                 return true;
             }
             return false;

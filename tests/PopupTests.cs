@@ -25,6 +25,13 @@ namespace Com.HP.App.Alerts.Tests
                 Assert.Equal(new[] { supplies }, Printer.Popups());
                 Assert.False(door.Visible);
 
+                printer.Write(Printer.Alert("PaperJam", "Info", "Location", "tray 2"));
+                device.BeginAlertsSequence(AlertTriggerMode.EventInitiated, false);
+                Assert.Empty(Printer.Popups());
+                printer.Write(Printer.Low("Cyan") + Printer.Low("Magenta") + Printer.Low("Yellow"));
+                device.BeginAlertsSequence(AlertTriggerMode.EventInitiated, false);
+                Assert.Contains("Cyan, magenta and yellow cartridges are low", Printer.Texts(Printer.Popups().Single()));
+
                 printer.Write("");
                 device.BeginAlertsSequence(AlertTriggerMode.EventInitiated, false);
                 Assert.Empty(Printer.Popups());
