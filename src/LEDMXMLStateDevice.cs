@@ -13,8 +13,6 @@ using Com.HP.App.HPTools;
 using Com.HP.App.HPTools.HPDebug;
 using Form = System.Windows.Forms.Form;
 using DialogResult = System.Windows.Forms.DialogResult;
-using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
-using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 
 
 namespace Com.HP.App.Alerts
@@ -207,20 +205,17 @@ namespace Com.HP.App.Alerts
                                             // and no second delayed check is scheduled for it.
                                             if (_listOfDisplayedAlerts != null)
                                             {
-                                                if (_listOfDisplayedAlerts != null)
+                                                if (_listOfDisplayedAlerts.Count > 0)
                                                 {
-                                                    if (_listOfDisplayedAlerts.Count > 0)
+                                                    foreach(AlertToken token in _listOfDisplayedAlerts)
                                                     {
-                                                        foreach(AlertToken token in _listOfDisplayedAlerts)
+                                                        if (token.ProductStatusAlertID == UiElementMapper.UiProductStatusAlertID.OCV)
                                                         {
-                                                            if (token.ProductStatusAlertID == UiElementMapper.UiProductStatusAlertID.OCV)
+                                                            if (token.IsShowing)
                                                             {
-                                                                if (token.IsShowing)
-                                                                {
-                                                                    isOcvPopUp = true;
-                                                                    DebugOutput.WriteLine("OCV already pop up", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
-                                                                    break;
-                                                                }
+                                                                isOcvPopUp = true;
+                                                                DebugOutput.WriteLine("OCV already pop up", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
+                                                                break;
                                                             }
                                                         }
                                                     }
