@@ -542,15 +542,13 @@ namespace Com.HP.App.Alerts
                 token.AlertInfo.FraudInfoURL = (String)ClientDevice["suppliesFraudInfoURL"];
             }
 
-            string OrderSuppliesURLText = sf.GetString("res_508_supplies_ordering"); //This is left intentionally blank in the xml
             token.AlertInfo.OrderSuppliesURL = (String)ClientDevice["directIESOLink"];
-            token.AlertInfo.OrderSuppliesURLText = OrderSuppliesURLText;
+            token.AlertInfo.OrderSuppliesURLText = sf.GetString("res_508_supplies_ordering"); //This is left intentionally blank in the xml
 
             if (token.SuppliesStatusLinkPresent)
             {
-                String SuppliesStatusURLText = sf.GetString("res_Supplies_Status");
                 token.AlertInfo.SuppliesStatusURL = "SuppliesStatus";
-                token.AlertInfo.SuppliesStatusURLText = SuppliesStatusURLText;
+                token.AlertInfo.SuppliesStatusURLText = sf.GetString("res_Supplies_Status");
             }
 
             if (token.ReturnAndRecyclingLinkPresent)
@@ -652,7 +650,7 @@ namespace Com.HP.App.Alerts
             }
             // This is true when either the popup or the systray display applies. Repopups set
             // neither, so they start as not showing.
-            token.IsShowing = token.HaveShown = ((fSetSystray) ? true : fSetPopup);       // been displayed for the first time
+            token.IsShowing = token.HaveShown = fSetSystray || fSetPopup;       // been displayed for the first time
 
             DebugOutput.WriteLine("LEDMXMLStateDevice() CreateAlertInfoAndExecute <<", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
 
@@ -759,7 +757,7 @@ namespace Com.HP.App.Alerts
                                             AcknowledgeCartridgeInsertion(((LEDMPopupAlertOCV)(ledmPopup)).SuppliesStatus);
                                             _firstRunOcv = false;
                                             ledmPopup.AlertCallbackState = AlertState.Close;
-                                            ((LEDMPopupAlertOCV)(ledmPopup)).Close();
+                                            ledmPopup.Close();
                                         }
                                         else
                                         {
@@ -787,7 +785,7 @@ namespace Com.HP.App.Alerts
                         {
                             AcknowledgeCartridgeInsertion(((LEDMPopupAlertOCV)(ledmPopup)).SuppliesStatus);
                             ledmPopup.AlertCallbackState = AlertState.Close;
-                            ((LEDMPopupAlertOCV)(ledmPopup)).Close();
+                            ledmPopup.Close();
                         }
                     }
                 }
