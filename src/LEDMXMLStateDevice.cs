@@ -478,15 +478,15 @@ namespace Com.HP.App.Alerts
                 key.Append("_" + token.MarkerColors.Count);
                 String subString = sf.GetString(key.ToString());
 
-                ArrayList AddressOfColors = new ArrayList();
+                ArrayList colorNames = new ArrayList();
 
                 // Retrieving the language dependent string for the colors involved 
                 foreach (UiElementMapper.UiConsumableLabelCodes color in token.MarkerColors)
                 {
-                    AddressOfColors.Add(sf.GetString("res_color_" + color.ToString()));
+                    colorNames.Add(sf.GetString("res_color_" + color.ToString()));
                 }
 
-                string description = String.Format(subString, AddressOfColors.ToArray(typeof(string)) as string[]);
+                string description = String.Format(subString, colorNames.ToArray(typeof(string)) as string[]);
                 if (!String.IsNullOrEmpty(description))
                 {
                     // Only the first character is upper-cased, because a colour name may open the
@@ -889,12 +889,11 @@ namespace Com.HP.App.Alerts
         }
         #region Retract Methods
 
-        protected override void RetractAlert(int AlertID)
+        protected override void RetractAlert(int alertIndex)
         {
             DebugOutput.WriteLine("LEDMXMLStateDevice() RetractAlert >>", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
-            // AlertID is an index into _listOfDisplayedAlerts, not an alert identifier. A value of
-            // -1 or one past the end throws.
-            AlertToken token = (AlertToken)_listOfDisplayedAlerts[AlertID];
+            // A value of -1 or one past the end of _listOfDisplayedAlerts throws.
+            AlertToken token = (AlertToken)_listOfDisplayedAlerts[alertIndex];
             if (token.IsShowing && token.LedmPopupAlert != null)
             {
                 // The handler is detached before closing, so this device gets no further callbacks
@@ -1670,7 +1669,7 @@ namespace Com.HP.App.Alerts
         /// </summary>
         protected string SendInvalidLEDMTicket(SuppliesStatusArrayProcessor SSAP)
         {
-            DebugOutput.WriteLine("LEDMXMLStateDevice - IsDevicePasswordSecured >>", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
+            DebugOutput.WriteLine("LEDMXMLStateDevice - SendInvalidLEDMTicket >>", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
             string errorMessage=null;
             
             XmlObjectManager objXmlObjectMgr = (XmlObjectManager)ClientDevice["XmlObjectManager"];
@@ -1702,7 +1701,7 @@ namespace Com.HP.App.Alerts
                 }
             }
 
-            DebugOutput.WriteLine("LEDMXMLStateDevice - IsDevicePasswordSecured <<", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
+            DebugOutput.WriteLine("LEDMXMLStateDevice - SendInvalidLEDMTicket <<", AppConstants.UI_ELEMENT_DEBUG_LEVEL);
             return errorMessage;
         }
             #endregion

@@ -57,7 +57,7 @@ namespace Com.HP.App.Alerts
         public abstract Form CreateAlertInfoAndExecute(AlertToken token);
 
         /// <summary>Closes the popup of the displayed alert at that index.</summary>
-        protected abstract void RetractAlert(int AlertID);
+        protected abstract void RetractAlert(int alertIndex);
 
         public abstract void OnAlertTimerTick(object sender, EventArgs e);
 
